@@ -141,7 +141,7 @@ namespace ATV31Faults
         //############################################################################
         private void UpdateDisplayParameter(IParameter ParamDP, String strCode)
         {
-            GetDisplayAttributeLabel(ParamDP);
+            GetDisplayAttributeLabel(ParamDP).ChangeFromString(this, GetLabelFromCode(strCode));
             IAttribute oDisplayAttrValue = GetDisplayAttributeValue(ParamDP);
             oDisplayAttrValue.ChangeFromString(this, strCode);
         }
@@ -175,6 +175,7 @@ namespace ATV31Faults
                     {
                         if((uiCmd & tabCodeValue[iBitNb]) == tabCodeValue[iBitNb])
                         {
+                            oTargetDP.GetAttribute(FaultsCte.GetLongLabel()).ChangeFromString(this, tabCodeCmd[iBitNb]);
                             break;
                         }
                     }

@@ -63,6 +63,23 @@ namespace ATV31Faults.Tests
         }
 
         [Fact]
+        public void Update_KeepsFaultHistoryWithLabels()
+        {
+            SetRegister("DP1", 3);
+            SetRegister("EP1", 0x0020);
+            GetConfiguration("HistoryFaults").GetParameter("EP2_W").GetAttribute("LongLabel").ChangeFromString(this, "RUN");
+            FaultsParametersSynchro oSynchro = new FaultsParametersSynchro(new DeviceBrick(m_Manager), m_Drive, false);
+
+            Assert.True(oSynchro.Update());
+            Assert.Equal("OHF", GetValue("HistoryFaults", "DP1_W", "ValueHistory"));
+            Assert.Equal("Drive overheating", GetValue("HistoryFaults", "DP1_W", "LongLabel"));
+            Assert.Equal("32", GetValue("HistoryFaults", "EP1_W", "ValueHistory"));
+            Assert.Equal("RUN", GetValue("HistoryFaults", "EP1_W", "LongLabel"));
+            Assert.Equal("NOF", GetValue("HistoryFaults", "DP2_W", "ValueHistory"));
+            Assert.Equal("", GetValue("HistoryFaults", "EP2_W", "LongLabel"));
+        }
+
+        [Fact]
         public void Update_OverCanOpen_SkipsFaultStates()
         {
             SetRegister("DF1", 0x0004);
