@@ -1,5 +1,5 @@
 // Stand-in for the host framework's parameters model (ParametersManager): models, configurations and
-// parameters read from a model file, where each parameter's XML attributes (Name aside) are its attributes.
+// parameters read from a model file: each parameter's XML attributes are its attributes, Name its name.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
