@@ -84,9 +84,12 @@ namespace ParametersManager.Valorizations.Model
 
     public class Model : IModel
     {
+        private readonly Dictionary<string, Configuration> m_DicConfigurations;
+
         public Model(XElement XmlModel)
         {
             XmlData = XmlModel;
+            m_DicConfigurations = XmlModel.Elements("Configuration").ToDictionary(oXml => (string)oXml.Attribute("Name"), oXml => new Configuration(oXml));
         }
 
         public XElement XmlData { get; }
@@ -101,9 +104,7 @@ namespace ParametersManager.Valorizations.Model
         /// </summary>
         public IConfiguration GetConfiguration(string strName)
         {
-            XElement oXml = XmlData.Elements("Configuration").FirstOrDefault(oConf => (string)oConf.Attribute("Name") == strName);
-
-            return oXml == null ? null : new Configuration(oXml);
+            return m_DicConfigurations.GetValueOrDefault(strName);
         }
     }
 }
