@@ -98,12 +98,12 @@ namespace ATV31Faults
 
         public String GetLabel()
         {
-            String strCode = String.Empty;
+            String strLabel = String.Empty;
 
             if (m_ParamFault != null)
-                strCode = m_ParamFault.GetAttribute(FaultsCte.GetLongLabel()).AsString();
+                strLabel = m_ParamFault.GetAttribute(FaultsCte.GetLongLabel()).AsString();
 
-            return strCode;
+            return strLabel;
         }
 
         public Int32 GetCodeValue()
