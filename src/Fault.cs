@@ -53,13 +53,11 @@ namespace ATV31Faults
         /// </summary>
         protected virtual UInt16 GetState()
         {
-            IAttribute oMnemoParam = m_ParamFault.GetAttribute(FaultsCte.GetRegisterMnemo());
             IExtendedAttribute oBitParam = m_ParamFault.GetAttribute(FaultsCte.GetRegisterBit());
-            IAttribute oCode = m_ParamFault.GetAttribute(FaultsCte.GetCode());
 
             byte byteBit = oBitParam.AsBytes()[0];
-            ushort es_value = System.BitConverter.ToUInt16(m_ParentFault.GetAttribute(FaultsCte.GetValue()).AsBytes(), 0);
-            return FaultStateToEnum(BitField.IsTrue(es_value, byteBit));
+            ushort iRegisterValue = System.BitConverter.ToUInt16(m_ParentFault.GetAttribute(FaultsCte.GetValue()).AsBytes(), 0);
+            return FaultStateToEnum(BitField.IsTrue(iRegisterValue, byteBit));
         }
 
         //############################################################################
