@@ -171,7 +171,7 @@ namespace ATV31Faults
 
                     UInt16 uiCmd = UInt16.Parse(oTargetDP.GetAttribute(FaultsCte.GetValueHistory()).AsString());
 
-                    for (int iBitNb = 0; iBitNb < 8; iBitNb++)
+                    for (int iBitNb = 0; iBitNb < tabCodeCmd.Length; iBitNb++)
                     {
                         if((uiCmd & tabCodeValue[iBitNb]) == tabCodeValue[iBitNb])
                         {
